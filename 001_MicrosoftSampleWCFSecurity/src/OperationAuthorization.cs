@@ -44,7 +44,7 @@ namespace Microsoft.Sample.WCF.Security
             string name = operationContext.ServiceSecurityContext.PrimaryIdentity.Name;
             
             Guid id = Guid.Empty;
-            if (action!= "http://samplevendor.example/sample/wcf/ISampleService/Logon")
+            if (action!= "http://microsoft.com/sample/wcf/ISampleService/Logon")
             {
                 id = SessionHeader.GetSessionHeader(operationContext);
                 if (id != Guid.Empty)
@@ -53,7 +53,7 @@ namespace Microsoft.Sample.WCF.Security
                     DbCommand command = _db.GetSqlStringCommand("SELECT Count(*) FROM Session INNER JOIN [User] ON [User].UserId=Session.UserId WHERE [User].Name=@Name AND SessionId=@SessionId");
                     _db.AddInParameter(command, "@Name", DbType.String, name);
                     _db.AddInParameter(command, "@SessionId", DbType.Guid, id);
-                    int count = (int)_db.ExecuteScalar(command);
+                    int count = Convert.ToInt32(_db.ExecuteScalar(command));
                     valid = (count == 1);
                 }
                 else
