@@ -23,7 +23,7 @@ namespace Microsoft.Sample.WCF.Client.Common
             }
             else
             {
-                this.WriteLine("{0}", data.ToString());
+                this.WriteLine(data.ToString());
             }
         }
 
