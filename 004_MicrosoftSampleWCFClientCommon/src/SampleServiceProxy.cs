@@ -35,10 +35,10 @@ namespace Microsoft.Sample.WCF.Client.Common
 
         private void CreateProxy(string username, string password, ChannelFactory<ISampleService> factory)
         {
-            // Certificate revocation is not checked for the service certificate, so a revoked or
-            // unreachable CRL does not fail the handshake.
+            // The service certificate is checked for revocation online, so a revoked certificate
+            // fails the handshake.
             ClientCredentials Credentials = factory.Endpoint.Behaviors.Find<ClientCredentials>();
-            Credentials.ServiceCertificate.Authentication.RevocationMode = X509RevocationMode.NoCheck;
+            Credentials.ServiceCertificate.Authentication.RevocationMode = X509RevocationMode.Online;
 
             factory.Credentials.UserName.UserName = username;
             factory.Credentials.UserName.Password = password;

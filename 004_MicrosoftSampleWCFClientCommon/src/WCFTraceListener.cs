@@ -37,6 +37,7 @@ namespace Microsoft.Sample.WCF.Client.Common
             factory.Credentials.UserName.Password = Globals.Password;
             ISampleService proxy = factory.CreateChannel();
             proxy.LogException(message);
+            factory.Close();
         }
 
         public override void WriteLine(string message)
