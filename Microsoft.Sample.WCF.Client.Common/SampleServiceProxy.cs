@@ -37,8 +37,7 @@ namespace Microsoft.Sample.WCF.Client.Common
         {
             // The service certificate is checked for revocation online, so a revoked certificate
             // fails the handshake.
-            ClientCredentials Credentials = factory.Endpoint.Behaviors.Find<ClientCredentials>();
-            Credentials.ServiceCertificate.Authentication.RevocationMode = X509RevocationMode.Online;
+            factory.Credentials.ServiceCertificate.Authentication.RevocationMode = X509RevocationMode.Online;
 
             factory.Credentials.UserName.UserName = username;
             factory.Credentials.UserName.Password = password;
@@ -149,7 +148,7 @@ namespace Microsoft.Sample.WCF.Client.Common
             }
         }
 
-        public string Performance(int request)
+        public string Performance(int length)
         {
             if (_sessionId == Guid.Empty)
                 throw new ApplicationException("Logon must have been done first");
@@ -159,7 +158,7 @@ namespace Microsoft.Sample.WCF.Client.Common
                 try
                 {
                     SessionHeader.AddSessionHeader(OperationContext.Current, _sessionId);
-                    response = _proxy.Performance(request);
+                    response = _proxy.Performance(length);
                 }
                 catch (Exception exception)
                 {

@@ -73,13 +73,11 @@ namespace Microsoft.Sample.WCF.Entities
         {
             List<BusinessError> errors = new List<BusinessError>();
             BusinessError error;
-            List<BusinessError> nestedErrors;
 
             // Check nested
             if (_product != null)
             {
-                nestedErrors = _product.Validate();
-                errors.AddRange(nestedErrors.ToArray());
+                errors.AddRange(_product.Validate());
             }
 
             // Check Business Rules
